@@ -1,0 +1,1 @@
+select name, age, city from customers where age > @MinAge order by id
