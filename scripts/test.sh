@@ -1,0 +1,22 @@
+#!/usr/bin/env bash
+# Builds everything and runs all tests under Mono, starting Xvfb and the local PostgreSQL when they are not running.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+export DISPLAY="${DISPLAY:-:99}"
+if [ ! -e "/tmp/.X11-unix/X${DISPLAY#:}" ]; then
+    (Xvfb "$DISPLAY" -screen 0 1280x1024x24 >/dev/null 2>&1 &)
+    sleep 2
+fi
+bash scripts/postgres.sh
+dotnet build Belveza.slnx -nologo -v q
+runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+set +e
+MONO_IOMAP=all timeout 1200 mono "$runner" tests/bin/Debug/net48/Tests.dll -noshadow -parallel none | tee /tmp/belveza-tests.log
+status=${PIPESTATUS[0]}
+set -e
+summary=$(grep -oE "Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+" /tmp/belveza-tests.log | tail -1)
+total=$(echo "$summary" | sed -E 's/Total: ([0-9]+).*/\1/')
+failed=$(echo "$summary" | sed -E 's/.*Failed: ([0-9]+).*/\1/')
+skipped=$(echo "$summary" | sed -E 's/.*Skipped: ([0-9]+).*/\1/')
+if [ -n "$summary" ]; then echo "tests: $((total - failed - skipped)) passed, $failed failed, $skipped skipped"; fi
+exit "$status"
