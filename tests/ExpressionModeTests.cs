@@ -1,0 +1,141 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Belveza.Parsers.Expressions.UI;
+using DevExpress.XtraBars;
+using DevExpress.XtraBars.Docking;
+using Xunit;
+
+namespace Belveza.Parsers.Expressions.Tests
+{
+    /// <summary>The dialog in its default mode, driven as a calling program and a user would.</summary>
+    public class ExpressionModeTests
+    {
+        static ExpressionModeTests()
+        {
+            ExpressionGroup customer = new ExpressionGroup("Customer");
+            customer.Items.Add(new ExpressionItem("Age", 42));
+            ExpressionItem city = new ExpressionItem("City", "Leiden");
+            city.SubItems.Add(new ExpressionItem("ZipCode", "2311"));
+            customer.Items.Add(city);
+            FormExpressionEditor.ExpressionGroups = new ExpressionGroupCollection { customer };
+        }
+
+        private static string Test(FormExpressionEditor form, string text)
+        {
+            form.ExpressionText = text;
+            Ui.Messages.Clear();
+            Ui.Click(form, "miTestExpression");
+            return Assert.Single(Ui.Messages);
+        }
+
+        [Fact]
+        public void Open_ShowsCaptionAndTreeOfFunctionsAndGroups()
+        {
+            Ui.Run(() =>
+            {
+                FormExpressionEditor form = new FormExpressionEditor();
+                Ui.Show(form);
+                Assert.Equal("Expression editor", form.Text);
+                TreeNode root = Assert.Single(Ui.Get<TreeView>(form, "tvExpressions").Nodes.Cast<TreeNode>());
+                Assert.Equal("Expression Explorer", root.Text);
+                Assert.Equal(new[] { "Functions", "Customer" }, root.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                TreeNode text = root.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Text");
+                Assert.Contains("Left", text.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                TreeNode city = root.Nodes[1].Nodes[1];
+                Assert.Equal("City", city.Text);
+                Assert.Equal("ZipCode", city.Nodes[0].Text);
+            });
+        }
+
+        [Fact]
+        public void TreeNode_SelectShowsItInStatusBarAndDoubleClickAppendsIt()
+        {
+            Ui.Run(() =>
+            {
+                FormExpressionEditor form = new FormExpressionEditor();
+                Ui.Show(form);
+                TreeView tree = Ui.Get<TreeView>(form, "tvExpressions");
+                TreeNode left = tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "Text").Nodes.Cast<TreeNode>().Single(n => n.Text == "Left");
+                tree.SelectedNode = left;
+                Assert.Equal("Left(text, length)", Ui.Get<BarStaticItem>(form, "lblValue").Caption);
+                form.ExpressionText = "1 + ";
+                typeof(FormExpressionEditor).GetMethod("tvExpressions_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { tree, EventArgs.Empty });
+                tree.SelectedNode = tree.Nodes[0].Nodes[1].Nodes[0];
+                Assert.Equal("Age = 42", Ui.Get<BarStaticItem>(form, "lblValue").Caption);
+                typeof(FormExpressionEditor).GetMethod("tvExpressions_DoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { tree, EventArgs.Empty });
+                Assert.Equal("1 + Left(text, length)Age", form.ExpressionText);
+            });
+        }
+
+        [Fact]
+        public void Test_EvaluatesWithTheBagOrTheGroupsSampleValuesAndReportsProblems()
+        {
+            Ui.Run(() =>
+            {
+                FormExpressionEditor form = new FormExpressionEditor();
+                Ui.Show(form);
+                Assert.Equal("Expression is ok: 3 (Int32)", Test(form, "1 + 2"));
+                Assert.Equal("Expression is ok: 43 (Int32)", Test(form, "Age + 1"));
+                form.PropertyBag.Properties.Add(new ExpressionProperty("Age", 7.5));
+                Assert.Equal("Expression is ok: 8.5 (Double)", Test(form, "Age + 1"));
+                Assert.Equal("Error while checking expression:\r\nlength", Test(form, "Left(\"abc\")"));
+                Assert.StartsWith("Error while parsing expression: ", Test(form, "Nope + 1"));
+            });
+        }
+
+        [Fact]
+        public void Navigator_SelectsTheBagThatTestUses()
+        {
+            Ui.Run(() =>
+            {
+                FormExpressionEditor form = new FormExpressionEditor(multiplePropertyBagsDefault: true);
+                Ui.Show(form);
+                form.PropertyBags[0].Properties.Add(new ExpressionProperty("x", 1));
+                ExpressionPropertyBag second = new ExpressionPropertyBag();
+                second.Properties.Add(new ExpressionProperty("x", 2));
+                form.PropertyBags.Add(second);
+                DevExpress.XtraEditors.DataNavigator navigator = Ui.Get<DevExpress.XtraEditors.DataNavigator>(form, "dataNavigator1");
+                Assert.True(navigator.Visible);
+                navigator.Position = 1;
+                Assert.Same(second, form.PropertyBag);
+                Assert.Equal("Expression is ok: 20 (Int32)", Test(form, "x * 10"));
+                navigator.Position = 0;
+                Assert.Equal("Expression is ok: 10 (Int32)", Test(form, "x * 10"));
+            });
+        }
+
+        [Fact]
+        public void HideFunctions_TogglesTheTreePanelAndCaption()
+        {
+            Ui.Run(() =>
+            {
+                FormExpressionEditor form = new FormExpressionEditor();
+                Ui.Show(form);
+                DockPanel panel = Ui.Get<DockPanel>(form, "dpExpressions");
+                Ui.Click(form, "miToggleExpressionTree");
+                Assert.Equal(DockVisibility.Hidden, panel.Visibility);
+                Assert.Equal("Show functions", Ui.Get<BarItem>(form, "miToggleExpressionTree").Caption);
+                Ui.Click(form, "miToggleExpressionTree");
+                Assert.Equal(DockVisibility.Visible, panel.Visibility);
+                Assert.Equal("Hide functions", Ui.Get<BarItem>(form, "miToggleExpressionTree").Caption);
+            });
+        }
+
+        [Fact]
+        public void SaveAndClose_HideTheDialogWithTheirResult()
+        {
+            Ui.Run(() =>
+            {
+                FormExpressionEditor form = new FormExpressionEditor();
+                form.ExpressionText = "a\nb";
+                Assert.Equal("a\r\nb", form.ExpressionText);
+                form.Shown += (s, e) => Ui.Click(form, "miSave");
+                Assert.Equal(DialogResult.OK, form.ShowDialog());
+                Assert.False(form.Visible);
+                form.Shown += (s, e) => Ui.Click(form, "miClose");
+                Assert.Equal(DialogResult.Cancel, form.ShowDialog());
+            });
+        }
+    }
+}
