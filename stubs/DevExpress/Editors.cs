@@ -58,11 +58,44 @@ namespace DevExpress.XtraEditors
         public RepositoryItemMemoEdit Properties { get; }
     }
 
+    /// <summary>
+    /// Shows a small modal form named "XtraMessageBoxForm": the caption, a Label "lblMessage" with the
+    /// text and one button per answer ("btnOK", "btnCancel", "btnYes", "btnNo", "btnAbort", "btnRetry",
+    /// "btnIgnore"). It gives the DialogResult of the button pressed (Cancel when closed otherwise).
+    /// </summary>
     public static class XtraMessageBox
     {
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
         {
-            return MessageBox.Show(text, caption, buttons, icon);
+            DialogResult[] answers =
+                buttons == MessageBoxButtons.OKCancel ? new[] { DialogResult.OK, DialogResult.Cancel }
+                : buttons == MessageBoxButtons.YesNo ? new[] { DialogResult.Yes, DialogResult.No }
+                : buttons == MessageBoxButtons.YesNoCancel ? new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel }
+                : buttons == MessageBoxButtons.RetryCancel ? new[] { DialogResult.Retry, DialogResult.Cancel }
+                : buttons == MessageBoxButtons.AbortRetryIgnore ? new[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore }
+                : new[] { DialogResult.OK };
+            using (Form form = new Form())
+            {
+                form.Name = "XtraMessageBoxForm";
+                form.Text = caption;
+                form.FormBorderStyle = FormBorderStyle.FixedDialog;
+                form.StartPosition = FormStartPosition.CenterParent;
+                form.MinimizeBox = form.MaximizeBox = false;
+                form.ShowInTaskbar = false;
+                Label label = new Label { Name = "lblMessage", Text = text, Location = new Point(12, 12), AutoSize = true, MaximumSize = new Size(460, 0) };
+                FlowLayoutPanel panel = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(6) };
+                for (int i = answers.Length - 1; i >= 0; i--)
+                {
+                    Button button = new Button { Name = "btn" + answers[i], Text = answers[i].ToString(), DialogResult = answers[i] };
+                    panel.Controls.Add(button);
+                    if (i == 0) { form.AcceptButton = button; }
+                }
+                form.Controls.Add(label);
+                form.Controls.Add(panel);
+                form.ClientSize = new Size(Math.Max(label.PreferredSize.Width + 24, answers.Length * 85 + 20), label.PreferredSize.Height + 24 + panel.Height);
+                form.ShowDialog();
+                return form.DialogResult == DialogResult.None ? DialogResult.Cancel : form.DialogResult;
+            }
         }
     }
 
@@ -73,15 +106,16 @@ namespace DevExpress.XtraEditors
         {
             using (Form form = new Form())
             {
+                form.Name = "XtraInputBoxForm";
                 form.Text = caption;
                 form.FormBorderStyle = FormBorderStyle.FixedDialog;
                 form.StartPosition = FormStartPosition.CenterParent;
                 form.ClientSize = new Size(320, 100);
                 form.MinimizeBox = form.MaximizeBox = false;
                 Label label = new Label { Text = prompt, Location = new Point(10, 10), AutoSize = true };
-                TextBox text = new TextBox { Text = defaultResponse, Location = new Point(10, 32), Width = 300 };
-                Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(154, 66) };
-                Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(235, 66) };
+                TextBox text = new TextBox { Name = "txtInput", Text = defaultResponse, Location = new Point(10, 32), Width = 300 };
+                Button ok = new Button { Name = "btnOK", Text = "OK", DialogResult = DialogResult.OK, Location = new Point(154, 66) };
+                Button cancel = new Button { Name = "btnCancel", Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(235, 66) };
                 form.Controls.AddRange(new Control[] { label, text, ok, cancel });
                 form.AcceptButton = ok;
                 form.CancelButton = cancel;
@@ -257,9 +291,9 @@ namespace DevExpress.XtraEditors.Repository
         public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
         public TextEditStyles TextEditStyle { get; set; }
         public event ButtonPressedEventHandler ButtonClick;
-        internal void RaiseButtonClick(object editor)
+        internal void RaiseButtonClick(object editor, EditorButton button = null)
         {
-            ButtonClick?.Invoke(editor, new ButtonPressedEventArgs(Buttons.Count > 0 ? Buttons[0] : null));
+            ButtonClick?.Invoke(editor, new ButtonPressedEventArgs(button ?? (Buttons.Count > 0 ? Buttons[0] : null)));
         }
     }
 }
