@@ -355,6 +355,10 @@ namespace DevExpress.XtraBars
             {
                 Place(new StatusStrip { Name = "statusBar", ShowItemToolTips = true }, StatusBar, DockStyle.Bottom);
             }
+            foreach (BarDockControl dockControl in DockControls)
+            {
+                dockControl.Visible = dockControl.Controls.Count > 0;
+            }
         }
 
         private void Place(ToolStrip strip, Bar bar, DockStyle dock)
@@ -382,9 +386,9 @@ namespace DevExpress.XtraBars
                 m_form.Controls.Add(strip);
                 return;
             }
+            strip.Dock = DockStyle.Fill;
             host.Controls.Add(strip);
-            host.Height = strip.Height;
-            strip.SizeChanged += (s, e) => host.Height = strip.Height;
+            host.Height = strip.PreferredSize.Height;
         }
     }
 }

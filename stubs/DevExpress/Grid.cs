@@ -1,8 +1,9 @@
 // Stand-in for DevExpress (a commercial suite no registry serves): the grid control and its grid view,
 // columns (bound, unbound through CustomUnboundColumnData, button-edit), the cell editor handle
-// (ActiveEditor) and the few data enums the form names. The grid is a System.Windows.Forms DataGridView.
+// (ActiveEditor) and the few data enums the form names. The grid is a System.Windows.Forms DataGridView
+// in virtual mode.
 using System;
-using System.Collections.Generic;
+using System.Collections;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
@@ -262,14 +263,18 @@ namespace DevExpress.XtraGrid.Views.Grid
     }
 
     /// <summary>
-    /// Lays the columns out in the grid control's DataGridView and handles its cell editing. To edit a
-    /// cell from code: set FocusedRowHandle and FocusedColumn, call ShowEditor(), then use ActiveEditor
-    /// (a ButtonEdit for a button-edit column, whose PerformClick presses the button).
+    /// Shows the data source's rows in the grid control's DataGridView, which runs in virtual mode: the
+    /// view reads and writes the row objects itself. With a NewItemRowPosition the last row is an empty
+    /// row whose first value adds an item to the list. To edit a cell from code: set FocusedRowHandle and
+    /// FocusedColumn, call ShowEditor(), then use ActiveEditor (a ButtonEdit for a button-edit column,
+    /// whose PerformClick presses the button).
     /// </summary>
     public class GridView : BaseView
     {
         private const int ButtonWidth = 22;
         private DataGridView m_grid;
+        private IList m_list;
+        private PropertyDescriptorCollection m_properties;
         private BaseEdit m_editor;
         private DataGridViewCell m_editorCell;
         private object m_editValue;
@@ -314,35 +319,33 @@ namespace DevExpress.XtraGrid.Views.Grid
         public int FocusedRowHandle
         {
             get => m_grid?.CurrentCell?.RowIndex ?? -1;
-            set
-            {
-                int column = m_grid.CurrentCell?.ColumnIndex ?? 0;
-                m_grid.CurrentCell = m_grid[column, value];
-            }
+            set => m_grid.CurrentCell = m_grid[m_grid.CurrentCell?.ColumnIndex ?? 0, value];
         }
 
         public GridColumn FocusedColumn
         {
             get => m_grid?.CurrentCell == null ? null : ColumnAt(m_grid.CurrentCell.ColumnIndex);
-            set
-            {
-                int row = Math.Max(0, m_grid.CurrentCell?.RowIndex ?? 0);
-                m_grid.CurrentCell = m_grid[GridIndex(value), row];
-            }
+            set => m_grid.CurrentCell = m_grid[GridIndex(value), Math.Max(0, m_grid.CurrentCell?.RowIndex ?? 0)];
         }
 
         /// <summary>The number of data rows (the new-item row is not counted).</summary>
-        public int RowCount => m_grid == null ? 0 : m_grid.Rows.Count - (m_grid.AllowUserToAddRows && m_grid.Rows.Count > 0 && m_grid.Rows[m_grid.Rows.Count - 1].IsNewRow ? 1 : 0);
+        public int RowCount => m_list?.Count ?? 0;
 
-        /// <summary>The value of a shown column in a row, unbound columns included.</summary>
+        /// <summary>The value of a column in a row, unbound columns included.</summary>
         public object GetRowCellValue(int rowHandle, GridColumn column)
         {
+            if (column == null || rowHandle < 0 || rowHandle >= RowCount)
+            {
+                return null;
+            }
+            object row = m_list[rowHandle];
             if (column.UnboundType != UnboundColumnType.Bound)
             {
-                return GetUnboundValue(rowHandle, column);
+                CustomColumnDataEventArgs args = new CustomColumnDataEventArgs(column, rowHandle, row, true, null);
+                CustomUnboundColumnData?.Invoke(this, args);
+                return args.Value;
             }
-            int index = GridIndex(column);
-            return index < 0 ? null : m_grid[index, rowHandle].Value;
+            return m_properties.Find(column.FieldName, true)?.GetValue(row);
         }
 
         /// <summary>Opens the editor on the current cell.</summary>
@@ -351,7 +354,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             m_grid?.BeginEdit(true);
         }
 
-        /// <summary>Closes the editor, writing its value into the cell.</summary>
+        /// <summary>Closes the editor, writing its value into the row.</summary>
         public void CloseEditor()
         {
             if (!IsEditing)
@@ -362,21 +365,16 @@ namespace DevExpress.XtraGrid.Views.Grid
             object value = m_editValue;
             DataGridViewCell cell = m_grid.CurrentCell;
             m_grid.EndEdit();
-            if (set && !Equals(cell.Value, value))
+            if (set && cell.RowIndex < RowCount && !Equals(GetRowCellValue(cell.RowIndex, ColumnAt(cell.ColumnIndex)), value))
             {
-                cell.Value = value;
+                SetValue(cell.RowIndex, cell.ColumnIndex, value);
             }
         }
 
-        /// <summary>Closes the editor and ends the edit of the current row in the data source.</summary>
+        /// <summary>Closes the editor; values are written to the row objects as soon as an editor closes.</summary>
         public void UpdateCurrentRow()
         {
             CloseEditor();
-            object source = GridControl?.DataSource;
-            if (source != null && m_grid.BindingContext != null && m_grid.BindingContext[source] is CurrencyManager manager)
-            {
-                manager.EndCurrentEdit();
-            }
         }
 
         internal override void OnGridControlChanged()
@@ -384,10 +382,15 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (GridControl != null && m_grid != GridControl.Grid)
             {
                 m_grid = GridControl.Grid;
+                m_grid.VirtualMode = true;
+                m_grid.AllowUserToAddRows = false;
+                m_grid.CellValueNeeded += (s, e) => e.Value = GetRowCellValue(e.RowIndex, ColumnAt(e.ColumnIndex));
+                m_grid.CellValuePushed += OnCellValuePushed;
                 m_grid.CellFormatting += OnCellFormatting;
-                m_grid.CellParsing += OnCellParsing;
-                m_grid.CellEndEdit += (s, e) => { m_editor = null; m_editorCell = null; m_editValueSet = false; };
+                m_grid.CellEndEdit += (s, e) => { m_editor = null; m_editorCell = null; m_editValueSet = false; PlaceEditorButton(false); };
                 m_grid.EditingControlShowing += OnEditingControlShowing;
+                m_grid.Scroll += (s, e) => PlaceEditorButton(IsEditing && m_editorButton?.Visible == true);
+                m_grid.ColumnWidthChanged += (s, e) => PlaceEditorButton(IsEditing && m_editorButton?.Visible == true);
                 m_grid.CellPainting += OnCellPainting;
                 m_grid.CellMouseClick += OnCellMouseClick;
                 m_grid.DataError += (s, e) => e.ThrowException = false;
@@ -395,7 +398,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             Bind(true);
         }
 
-        /// <summary>Makes the DataGridView's columns from the shown GridColumns and binds the data source.</summary>
+        /// <summary>Makes the DataGridView's columns from the shown GridColumns and shows the data source's rows.</summary>
         internal void Bind(bool populate)
         {
             if (m_grid == null || Initializing || m_binding)
@@ -406,25 +409,35 @@ namespace DevExpress.XtraGrid.Views.Grid
             try
             {
                 object source = GridControl.DataSource;
-                if (populate && Columns.Count == 0 && source != null)
+                if (m_list is IBindingList old)
+                {
+                    old.ListChanged -= OnListChanged;
+                }
+                m_list = source == null ? null : ListBindingHelper.GetList(source) as IList;
+                m_properties = source == null ? null : ListBindingHelper.GetListItemProperties(source);
+                if (m_list is IBindingList list)
+                {
+                    list.ListChanged += OnListChanged;
+                }
+                if (populate && Columns.Count == 0 && m_properties != null)
                 {
                     int index = 0;
-                    foreach (PropertyDescriptor property in ListBindingHelper.GetListItemProperties(source))
+                    foreach (PropertyDescriptor property in m_properties)
                     {
                         Columns.Add(new GridColumn { Caption = property.DisplayName, FieldName = property.Name, Name = "col" + property.Name, Visible = true, VisibleIndex = index++ });
                     }
                 }
-                m_grid.DataSource = null;
+                m_grid.CancelEdit();
+                m_grid.Rows.Clear();
                 m_grid.Columns.Clear();
                 foreach (GridColumn column in Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex))
                 {
-                    bool bound = column.UnboundType == UnboundColumnType.Bound;
+                    PropertyDescriptor property = m_properties?.Find(column.FieldName, true);
                     m_grid.Columns.Add(new DataGridViewTextBoxColumn
                     {
                         Name = column.Name ?? column.FieldName,
                         HeaderText = string.IsNullOrEmpty(column.Caption) ? column.FieldName : column.Caption,
-                        DataPropertyName = bound ? column.FieldName : null,
-                        ReadOnly = !bound || !column.OptionsColumn.AllowEdit,
+                        ReadOnly = column.UnboundType != UnboundColumnType.Bound || !column.OptionsColumn.AllowEdit || property == null || property.IsReadOnly,
                         Width = Math.Max(20, column.Width),
                         FillWeight = Math.Max(1, column.Width),
                         SortMode = DataGridViewColumnSortMode.NotSortable,
@@ -432,13 +445,32 @@ namespace DevExpress.XtraGrid.Views.Grid
                     });
                 }
                 m_grid.AutoSizeColumnsMode = OptionsView.ColumnAutoWidth ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
-                m_grid.AllowUserToAddRows = OptionsView.NewItemRowPosition != NewItemRowPosition.None;
-                m_grid.DataSource = source;
+                UpdateRowCount();
             }
             finally
             {
                 m_binding = false;
             }
+        }
+
+        private bool HasNewItemRow => OptionsView.NewItemRowPosition != NewItemRowPosition.None && m_list is IBindingList list && list.AllowNew && !list.IsReadOnly;
+
+        private void UpdateRowCount()
+        {
+            if (m_grid.Columns.Count > 0)
+            {
+                int count = RowCount + (HasNewItemRow ? 1 : 0);
+                if (m_grid.RowCount != count)
+                {
+                    m_grid.RowCount = count;
+                }
+            }
+            m_grid.Invalidate();
+        }
+
+        private void OnListChanged(object sender, ListChangedEventArgs e)
+        {
+            UpdateRowCount();
         }
 
         private GridColumn ColumnAt(int index)
@@ -455,16 +487,33 @@ namespace DevExpress.XtraGrid.Views.Grid
             return -1;
         }
 
-        private object GetUnboundValue(int row, GridColumn column)
+        /// <summary>Writes a cell's value; a value in the new-item row first adds an item to the list.</summary>
+        private void SetValue(int row, int columnIndex, object value)
         {
-            object item = row >= 0 && row < m_grid.Rows.Count ? m_grid.Rows[row].DataBoundItem : null;
-            if (item == null)
+            PropertyDescriptor property = m_properties?.Find(ColumnAt(columnIndex)?.FieldName ?? string.Empty, true);
+            if (property == null || property.IsReadOnly)
             {
-                return null;
+                return;
             }
-            CustomColumnDataEventArgs args = new CustomColumnDataEventArgs(column, row, item, true, null);
-            CustomUnboundColumnData?.Invoke(this, args);
-            return args.Value;
+            try
+            {
+                if (value is string text && property.PropertyType != typeof(string) && property.PropertyType != typeof(object))
+                {
+                    value = text.Length == 0 ? (object)DBNull.Value : property.Converter.ConvertFromString(text);
+                }
+                bool added = row >= RowCount;
+                object item = added ? ((IBindingList)m_list).AddNew() : m_list[row];
+                property.SetValue(item, value);
+                (item as IEditableObject)?.EndEdit();
+                if (added)
+                {
+                    (m_list as ICancelAddNew)?.EndNew(m_list.IndexOf(item));
+                }
+            }
+            catch (Exception)
+            {
+                // A value the property does not take is dropped, as a failed edit is.
+            }
         }
 
         private object GetEditValue()
@@ -473,11 +522,11 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 return m_editValue;
             }
-            if (m_grid.IsCurrentCellDirty && m_grid.EditingControl is IDataGridViewEditingControl control)
+            if (m_grid.EditingControl is IDataGridViewEditingControl control && control.EditingControlValueChanged)
             {
                 return control.EditingControlFormattedValue;
             }
-            return m_grid.CurrentCell?.Value;
+            return GetRowCellValue(m_grid.CurrentCell.RowIndex, ColumnAt(m_grid.CurrentCell.ColumnIndex));
         }
 
         private void SetEditValue(object value)
@@ -491,13 +540,16 @@ namespace DevExpress.XtraGrid.Views.Grid
             m_grid.NotifyCurrentCellDirty(true);
         }
 
+        private void OnCellValuePushed(object sender, DataGridViewCellValueEventArgs e)
+        {
+            // A value set through ActiveEditor.EditValue goes in as it is, keeping its type, instead
+            // of the editor's text.
+            bool typed = m_editValueSet && m_editorCell != null && e.RowIndex == m_editorCell.RowIndex && e.ColumnIndex == m_editorCell.ColumnIndex;
+            SetValue(e.RowIndex, e.ColumnIndex, typed ? m_editValue : e.Value);
+        }
+
         private void OnCellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
-            GridColumn column = ColumnAt(e.ColumnIndex);
-            if (column != null && column.UnboundType != UnboundColumnType.Bound)
-            {
-                e.Value = GetUnboundValue(e.RowIndex, column);
-            }
             if (e.Value != null && !(e.Value is DBNull))
             {
                 e.Value = e.Value.ToString();
@@ -505,52 +557,62 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
         }
 
-        private void OnCellParsing(object sender, DataGridViewCellParsingEventArgs e)
-        {
-            // A value set through ActiveEditor.EditValue goes in as it is, keeping its type.
-            if (m_editValueSet && m_editorCell != null && e.RowIndex == m_editorCell.RowIndex && e.ColumnIndex == m_editorCell.ColumnIndex)
-            {
-                e.Value = m_editValue;
-                e.ParsingApplied = true;
-            }
-        }
-
         private void OnEditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
             RepositoryItemButtonEdit buttons = ColumnAt(m_grid.CurrentCell.ColumnIndex)?.ColumnEdit as RepositoryItemButtonEdit;
-            if (m_editorButton == null)
-            {
-                m_editorButton = new Button { Name = "btnEdit", Text = "...", Dock = DockStyle.Right, Width = ButtonWidth, Cursor = Cursors.Default };
-                m_editorButton.Click += (s, a) => (ActiveEditor as ButtonEdit)?.PerformClick();
-            }
             if (e.Control is TextBox text)
             {
                 text.ReadOnly = buttons != null && buttons.TextEditStyle != TextEditStyles.Standard;
             }
-            if (buttons != null)
+            if (buttons != null && (m_editorButton == null || m_editorButton.IsDisposed))
             {
-                e.Control.Controls.Add(m_editorButton);
+                m_editorButton = new Button { Name = "btnEdit", Cursor = Cursors.Default };
+                // Drawn here: a button as low as a row has no room for its own text margins.
+                m_editorButton.Paint += (s, a) => TextRenderer.DrawText(a.Graphics, "...", m_grid.Font, m_editorButton.ClientRectangle, SystemColors.ControlText);
+                m_editorButton.Click += (s, a) => (ActiveEditor as ButtonEdit)?.PerformClick();
+                m_grid.Controls.Add(m_editorButton);
             }
-            else
+            PlaceEditorButton(buttons != null);
+        }
+
+        /// <summary>The editor's button lies over the right end of the cell being edited.</summary>
+        private void PlaceEditorButton(bool show)
+        {
+            if (m_editorButton != null && !m_editorButton.IsDisposed)
             {
-                m_editorButton.Parent?.Controls.Remove(m_editorButton);
+                m_editorButton.Visible = show;
+                if (show && m_grid.CurrentCell != null)
+                {
+                    m_editorButton.Bounds = ButtonBounds(m_grid.GetCellDisplayRectangle(m_grid.CurrentCell.ColumnIndex, m_grid.CurrentCell.RowIndex, false));
+                    m_editorButton.BringToFront();
+                }
             }
+        }
+
+        private static Rectangle ButtonBounds(Rectangle cell)
+        {
+            return new Rectangle(cell.Right - ButtonWidth - 1, cell.Top + 1, ButtonWidth, cell.Height - 3);
         }
 
         private bool IsButtonCell(int column, int row)
         {
-            return row >= 0 && ColumnAt(column)?.ColumnEdit is RepositoryItemButtonEdit && !m_grid.Rows[row].IsNewRow;
+            return row >= 0 && row < RowCount && ColumnAt(column)?.ColumnEdit is RepositoryItemButtonEdit;
         }
 
         private void OnCellPainting(object sender, DataGridViewCellPaintingEventArgs e)
         {
-            // Button cells show their button also while no editor is open on them.
-            if (IsButtonCell(e.ColumnIndex, e.RowIndex))
+            // Button cells show their button also while no editor is open on them; the new-item row
+            // is marked with a star.
+            bool newItemRow = e.ColumnIndex < 0 && e.RowIndex >= 0 && e.RowIndex == RowCount;
+            if (newItemRow || IsButtonCell(e.ColumnIndex, e.RowIndex))
             {
                 e.Paint(e.ClipBounds, DataGridViewPaintParts.All);
-                Rectangle button = new Rectangle(e.CellBounds.Right - ButtonWidth - 1, e.CellBounds.Top + 1, ButtonWidth, e.CellBounds.Height - 3);
-                ControlPaint.DrawButton(e.Graphics, button, ButtonState.Normal);
-                TextRenderer.DrawText(e.Graphics, "...", e.CellStyle.Font, button, SystemColors.ControlText);
+                Rectangle bounds = newItemRow ? e.CellBounds : ButtonBounds(e.CellBounds);
+                if (!newItemRow)
+                {
+                    ControlPaint.DrawButton(e.Graphics, bounds, ButtonState.Normal);
+                }
+                TextRenderer.DrawText(e.Graphics, newItemRow ? "*" : "...", e.CellStyle.Font, bounds, SystemColors.ControlText);
                 e.Handled = true;
             }
         }
