@@ -15,7 +15,7 @@ namespace Belveza.Parsers.Expressions.UI
         /// <summary>
         /// The entry that gives null. Selecting it disables the text box.
         /// </summary>
-        public const string NullTypeName = "(null)";
+        private const string NullTypeName = "(null)";
 
         /// <summary>
         /// The types a property bag keeps, in the order cboType lists them, followed by NullTypeName.

@@ -15,12 +15,6 @@ namespace Belveza.Parsers.Expressions
         {
         }
 
-        public ExpressionProperty(string name, object value)
-        {
-            this.m_name = name;
-            this.m_value = value;
-        }
-
         public string Name
         {
             get => this.m_name;
