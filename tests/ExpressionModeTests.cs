@@ -77,7 +77,7 @@ namespace Belveza.Parsers.Expressions.Tests
                 Ui.Show(form);
                 Assert.Equal("Expression is ok: 3 (Int32)", Test(form, "1 + 2"));
                 Assert.Equal("Expression is ok: 43 (Int32)", Test(form, "Age + 1"));
-                form.PropertyBag.Properties.Add(new ExpressionProperty("Age", 7.5));
+                form.PropertyBag.Properties.Add(Ui.Prop("Age", 7.5));
                 Assert.Equal("Expression is ok: 8.5 (Double)", Test(form, "Age + 1"));
                 Assert.Equal("Error while checking expression:\r\nlength", Test(form, "Left(\"abc\")"));
                 Assert.StartsWith("Error while parsing expression: ", Test(form, "Nope + 1"));
@@ -91,9 +91,9 @@ namespace Belveza.Parsers.Expressions.Tests
             {
                 FormExpressionEditor form = new FormExpressionEditor(multiplePropertyBagsDefault: true);
                 Ui.Show(form);
-                form.PropertyBags[0].Properties.Add(new ExpressionProperty("x", 1));
+                form.PropertyBags[0].Properties.Add(Ui.Prop("x", 1));
                 ExpressionPropertyBag second = new ExpressionPropertyBag();
-                second.Properties.Add(new ExpressionProperty("x", 2));
+                second.Properties.Add(Ui.Prop("x", 2));
                 form.PropertyBags.Add(second);
                 DevExpress.XtraEditors.DataNavigator navigator = Ui.Get<DevExpress.XtraEditors.DataNavigator>(form, "dataNavigator1");
                 Assert.True(navigator.Visible);

@@ -88,13 +88,13 @@ namespace Belveza.Parsers.Expressions.Tests
             {
                 FormExpressionEditor form = Open();
                 Pick(form, "miExpressionItems", "customers");
-                form.PropertyBags[0].Properties.Add(new ExpressionProperty("MinAge", 30));
-                form.PropertyBags[0].Properties.Add(new ExpressionProperty("Name", "O'Neil"));
+                form.PropertyBags[0].Properties.Add(Ui.Prop("MinAge", 30));
+                form.PropertyBags[0].Properties.Add(Ui.Prop("Name", "O'Neil"));
                 ExpressionPropertyBag second = new ExpressionPropertyBag();
-                second.Properties.Add(new ExpressionProperty("Rate", 1.5));
-                second.Properties.Add(new ExpressionProperty("Active", true));
-                second.Properties.Add(new ExpressionProperty("When", when));
-                second.Properties.Add(new ExpressionProperty("Nothing", null));
+                second.Properties.Add(Ui.Prop("Rate", 1.5));
+                second.Properties.Add(Ui.Prop("Active", true));
+                second.Properties.Add(Ui.Prop("When", when));
+                second.Properties.Add(Ui.Prop("Nothing", null));
                 form.PropertyBags.Add(second);
                 form.ExpressionText = "select 2";
                 Ui.Click(form, "miSave");
@@ -177,7 +177,7 @@ namespace Belveza.Parsers.Expressions.Tests
             {
                 FormExpressionEditor form = Open(multi: false);
                 form.ExpressionText = Query;
-                form.PropertyBag.Properties.Add(new ExpressionProperty("MinAge", 40));
+                form.PropertyBag.Properties.Add(Ui.Prop("MinAge", 40));
                 Ui.Click(form, "miTestExpression");
                 Assert.Empty(Ui.Messages);
                 DataTable table = (DataTable)Ui.Get<DevExpress.XtraGrid.GridControl>(form, "gcData").DataSource;
@@ -215,8 +215,8 @@ namespace Belveza.Parsers.Expressions.Tests
                 FormExpressionEditor form = new FormExpressionEditor(FormExpressionEditor.ExpressionEditorViewMode.SQLEditor);
                 Ui.Show(form);
                 form.ExpressionText = "select * from t where name = @Name and age > @MinAge";
-                form.PropertyBag.Properties.Add(new ExpressionProperty("Name", "O'Neil"));
-                form.PropertyBag.Properties.Add(new ExpressionProperty("MinAge", 30));
+                form.PropertyBag.Properties.Add(Ui.Prop("Name", "O'Neil"));
+                form.PropertyBag.Properties.Add(Ui.Prop("MinAge", 30));
                 Ui.Click(form, "miParseExpression");
                 Assert.Equal("select * from t where name = 'O''Neil' and age > 30", Assert.Single(Ui.Messages));
             });

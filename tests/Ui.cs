@@ -97,6 +97,11 @@ namespace Belveza.Parsers.Expressions.Tests
             }
         }
 
+        public static ExpressionProperty Prop(string name, object value)
+        {
+            return new ExpressionProperty { Name = name, Value = value };
+        }
+
         /// <summary>Shows the form and lets it handle its pending messages.</summary>
         public static void Show(Form form)
         {
