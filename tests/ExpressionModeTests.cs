@@ -130,11 +130,14 @@ namespace Belveza.Parsers.Expressions.Tests
                 FormExpressionEditor form = new FormExpressionEditor();
                 form.ExpressionText = "a\nb";
                 Assert.Equal("a\r\nb", form.ExpressionText);
-                form.Shown += (s, e) => Ui.Click(form, "miSave");
-                Assert.Equal(DialogResult.OK, form.ShowDialog());
+                Ui.Show(form);
+                Ui.Click(form, "miSave");
+                Assert.Equal(DialogResult.OK, form.DialogResult);
                 Assert.False(form.Visible);
-                form.Shown += (s, e) => Ui.Click(form, "miClose");
-                Assert.Equal(DialogResult.Cancel, form.ShowDialog());
+                Ui.Show(form);
+                Ui.Click(form, "miClose");
+                Assert.Equal(DialogResult.Cancel, form.DialogResult);
+                Assert.False(form.Visible);
             });
         }
     }
