@@ -4,6 +4,9 @@ using System.Windows.Forms;
 using Belveza.Parsers.Expressions.UI;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
+using DevExpress.XtraEditors;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Grid;
 using Xunit;
 
 namespace Belveza.Parsers.Expressions.Tests
@@ -81,6 +84,56 @@ namespace Belveza.Parsers.Expressions.Tests
                 Assert.Equal("Expression is ok: 8.5 (Double)", Test(form, "Age + 1"));
                 Assert.Equal("Error while checking expression:\r\nlength", Test(form, "Left(\"abc\")"));
                 Assert.StartsWith("Error while parsing expression: ", Test(form, "Nope + 1"));
+            });
+        }
+
+        [Fact]
+        public void PropertyGrid_ValueButtonEditsTheValueAndTypeColumnShowsItsType()
+        {
+            Ui.Run(() =>
+            {
+                FormExpressionEditor form = new FormExpressionEditor();
+                Ui.Show(form);
+                ExpressionProperty prop = Ui.Prop("x", "abc");
+                form.PropertyBag.Properties.Add(prop);
+                GridView view = Ui.Get<GridView>(form, "gvPropertyBag");
+                GridColumn type = Ui.Get<GridColumn>(form, "gcolType");
+                Assert.Equal("System.String (3)", view.GetRowCellValue(0, type));
+
+                string opened = null;
+                DialogResult afterBadText = DialogResult.Abort;
+                Ui.OnDialog = dialog =>
+                {
+                    if (opened != null || !(dialog is FormObjectInput))
+                    {
+                        return;
+                    }
+                    opened = Ui.Get<TextBox>(dialog, "txtValue").Text;
+                    Ui.Get<ComboBox>(dialog, "cboType").SelectedItem = "Int32";
+                    Ui.Get<TextBox>(dialog, "txtValue").Text = "4x";
+                    Ui.Get<Button>(dialog, "btnOK").PerformClick();
+                    afterBadText = dialog.DialogResult;
+                    Ui.Get<TextBox>(dialog, "txtValue").Text = "42";
+                    Ui.Get<Button>(dialog, "btnOK").PerformClick();
+                };
+                view.FocusedRowHandle = 0;
+                view.FocusedColumn = Ui.Get<GridColumn>(form, "gcolValue");
+                view.ShowEditor();
+                ((ButtonEdit)view.ActiveEditor).PerformClick();
+                view.CloseEditor();
+                Assert.Equal("abc", opened);
+                Assert.Equal(DialogResult.None, afterBadText);
+                Assert.Equal("\"4x\" is not a valid Int32 value.", Assert.Single(Ui.Messages));
+                Assert.Equal(42, prop.Value);
+                Assert.Equal("System.Int32", view.GetRowCellValue(0, type));
+
+                view.FocusedRowHandle = 1;
+                view.FocusedColumn = Ui.Get<GridColumn>(form, "gcolName");
+                view.ShowEditor();
+                view.ActiveEditor.EditValue = "y";
+                view.UpdateCurrentRow();
+                Assert.Equal("y", form.PropertyBag.Properties[1].Name);
+                Assert.Equal("<Null>", view.GetRowCellValue(1, type));
             });
         }
 

@@ -14,7 +14,8 @@ namespace Belveza.Parsers.Expressions.Tests
     /// <summary>
     /// Runs test bodies on one thread that owns every window, and answers the dialogs a test
     /// opens: message boxes are read and closed, input boxes get the next queued answer, any
-    /// other dialog goes to OnDialog.
+    /// other dialog goes to OnDialog
+    /// (on each tick while it is open).
     /// </summary>
     internal static class Ui
     {
@@ -90,9 +91,10 @@ namespace Belveza.Parsers.Expressions.Tests
                     input.Text = answered ? Answers.Dequeue() : string.Empty;
                     form.DialogResult = answered ? DialogResult.OK : DialogResult.Cancel;
                 }
-                else
+                else if (OnDialog != null)
                 {
-                    OnDialog?.Invoke(form);
+                    // Run from the message loop, not this tick, so that a box the handler opens is answered.
+                    form.BeginInvoke(OnDialog, form);
                 }
             }
         }
