@@ -108,13 +108,15 @@ namespace Belveza.Parsers.Expressions.Tests
                     {
                         return;
                     }
-                    opened = Ui.Get<TextBox>(dialog, "txtValue").Text;
+                    TextBox text = Ui.Get<TextBox>(dialog, "txtValue");
+                    Button ok = Ui.Get<Button>(dialog, "btnOK");
+                    opened = text.Text;
                     Ui.Get<ComboBox>(dialog, "cboType").SelectedItem = "Int32";
-                    Ui.Get<TextBox>(dialog, "txtValue").Text = "4x";
-                    Ui.Get<Button>(dialog, "btnOK").PerformClick();
+                    text.Text = "4x";
+                    ok.PerformClick();
                     afterBadText = dialog.DialogResult;
-                    Ui.Get<TextBox>(dialog, "txtValue").Text = "42";
-                    Ui.Get<Button>(dialog, "btnOK").PerformClick();
+                    text.Text = "42";
+                    ok.PerformClick();
                 };
                 view.FocusedRowHandle = 0;
                 view.FocusedColumn = Ui.Get<GridColumn>(form, "gcolValue");

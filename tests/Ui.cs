@@ -13,9 +13,8 @@ namespace Belveza.Parsers.Expressions.Tests
 {
     /// <summary>
     /// Runs test bodies on one thread that owns every window, and answers the dialogs a test
-    /// opens: message boxes are read and closed, input boxes get the next queued answer, any
-    /// other dialog goes to OnDialog
-    /// (on each tick while it is open).
+    /// opens: message boxes are read and closed, input boxes get the next queued answer, and any
+    /// other dialog goes to OnDialog on each tick while it is open.
     /// </summary>
     internal static class Ui
     {
