@@ -2,10 +2,14 @@
 # Builds everything and runs all tests under Mono, starting Xvfb and the local PostgreSQL when they are not running.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-export DISPLAY="${DISPLAY:-:99}"
-if [ ! -e "/tmp/.X11-unix/X${DISPLAY#:}" ]; then
-    (Xvfb "$DISPLAY" -screen 0 1280x1024x24 >/dev/null 2>&1 &)
-    sleep 2
+if [ -z "${DISPLAY:-}" ]; then
+    # A socket left by a stopped Xvfb must not count as a display: start one on the first free number.
+    rm -f /tmp/belveza-xvfb.display
+    Xvfb -displayfd 3 -screen 0 1280x1024x24 3>/tmp/belveza-xvfb.display >/dev/null 2>&1 &
+    xvfb=$!
+    trap 'kill $xvfb 2>/dev/null || true' EXIT
+    for _ in $(seq 50); do [ -s /tmp/belveza-xvfb.display ] && break; sleep 0.2; done
+    export DISPLAY=":$(head -1 /tmp/belveza-xvfb.display)"
 fi
 bash scripts/postgres.sh
 dotnet build Belveza.slnx -nologo -v q
