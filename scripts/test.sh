@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds everything and runs all tests under Mono, starting Xvfb and the local PostgreSQL when they are not running.
+# Builds everything and runs all tests under Mono, starting its own Xvfb (unless DISPLAY is set) and the local PostgreSQL when it is not running.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 if [ -z "${DISPLAY:-}" ]; then
