@@ -28,11 +28,10 @@ namespace Belveza.Parsers.Expressions.Example
             FormExpressionEditor.ExpressionGroups = new ExpressionGroupCollection { customer, order };
 
             bool sql = args.Length > 0 && args[0] == "sql";
-            using (FormExpressionEditor form = new FormExpressionEditor(multiplePropertyBagsDefault: args.Contains("multi")))
+            using (FormExpressionEditor form = new FormExpressionEditor(sql ? FormExpressionEditor.ExpressionEditorViewMode.SQLEditor : FormExpressionEditor.ExpressionEditorViewMode.ExpressionEditor, args.Contains("multi")))
             {
                 if (sql)
                 {
-                    form.ViewMode = FormExpressionEditor.ExpressionEditorViewMode.SQLEditor;
                     form.ExpressionDir = args.Length > 1 ? args[1] : null;
                     form.DataSourcesDir = args.Length > 2 ? args[2] : null;
                 }

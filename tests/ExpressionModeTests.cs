@@ -157,6 +157,10 @@ namespace Belveza.Parsers.Expressions.Tests
                 Assert.Equal("Expression is ok: 20 (Int32)", Test(form, "x * 10"));
                 navigator.Position = 0;
                 Assert.Equal("Expression is ok: 10 (Int32)", Test(form, "x * 10"));
+                navigator.Buttons.Remove.Visible = true;
+                Ui.Get<Button>(navigator.Buttons.Remove, "Button").PerformClick();
+                Assert.Same(second, form.PropertyBag);
+                Assert.Equal("Expression is ok: 20 (Int32)", Test(form, "x * 10"));
             });
         }
 

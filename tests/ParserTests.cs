@@ -69,6 +69,7 @@ namespace Belveza.Parsers.Expressions.Tests
         [Theory]
         [InlineData("1 +", "Syntax error at position 4")]
         [InlineData("(1 + 2", "Syntax error at position 7: expected ')'")]
+        [InlineData("(1 + * 2", "Syntax error at position 6: expected a value but found '*'")]
         [InlineData("Left(Name 1)", "Syntax error at position 11: expected ','")]
         [InlineData("\"abc", "Syntax error at position 1: unterminated text")]
         [InlineData("1 # 2", "Syntax error at position 3: unexpected character '#'")]

@@ -252,7 +252,7 @@ namespace Belveza.Parsers.Expressions
                         case "not": case "!": token.Operator = "not"; break;
                         case "==": token.Operator = "="; break;
                         case "<>": token.Operator = "!="; break;
-                        default: token.Operator = name.Length > 0 ? "variable" : match.Groups["symbol"].Value; token.Name = name; break;
+                        default: token.Operator = name.Length > 0 ? "variable" : match.Groups["symbol"].Value; token.Name = name.Length > 0 ? name : null; break;
                     }
                 }
                 return token;

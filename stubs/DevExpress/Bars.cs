@@ -156,6 +156,7 @@ namespace DevExpress.XtraBars
             {
                 link.Separator.Available = visible;
             }
+            link.ToolItem.Owner?.PerformLayout();
         }
     }
 
@@ -388,7 +389,7 @@ namespace DevExpress.XtraBars
             }
             strip.Dock = DockStyle.Fill;
             host.Controls.Add(strip);
-            host.Height = strip.PreferredSize.Height;
+            host.Height = Math.Max(strip.PreferredSize.Height, strip.Height);
         }
     }
 }

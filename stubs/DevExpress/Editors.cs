@@ -90,9 +90,12 @@ namespace DevExpress.XtraEditors
                     panel.Controls.Add(button);
                     if (i == 0) { form.AcceptButton = button; }
                 }
+                Size size = label.GetPreferredSize(new Size(460, 0));
+                label.AutoSize = false;
+                label.Size = size;
                 form.Controls.Add(label);
                 form.Controls.Add(panel);
-                form.ClientSize = new Size(Math.Max(label.PreferredSize.Width + 24, answers.Length * 85 + 20), label.PreferredSize.Height + 24 + panel.Height);
+                form.ClientSize = new Size(Math.Max(size.Width + 24, answers.Length * 85 + 20), size.Height + 24 + panel.Height);
                 form.ShowDialog();
                 return form.DialogResult == DialogResult.None ? DialogResult.Cancel : form.DialogResult;
             }
@@ -226,6 +229,7 @@ namespace DevExpress.XtraEditors
         internal void RemoveItem()
         {
             if (m_position >= 0) { m_list.RemoveAt(m_position); }
+            PositionChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private void OnListChanged(object sender, ListChangedEventArgs e)
