@@ -82,7 +82,7 @@ namespace DevExpress.XtraEditors
                 form.StartPosition = FormStartPosition.CenterParent;
                 form.MinimizeBox = form.MaximizeBox = false;
                 form.ShowInTaskbar = false;
-                Label label = new Label { Name = "lblMessage", Text = text, Location = new Point(12, 12), AutoSize = true, MaximumSize = new Size(460, 0) };
+                Label label = new Label { Name = "lblMessage", Text = text, Location = new Point(12, 12), MaximumSize = new Size(460, 0) };
                 FlowLayoutPanel panel = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, FlowDirection = FlowDirection.RightToLeft, Padding = new Padding(6) };
                 for (int i = answers.Length - 1; i >= 0; i--)
                 {
@@ -90,12 +90,11 @@ namespace DevExpress.XtraEditors
                     panel.Controls.Add(button);
                     if (i == 0) { form.AcceptButton = button; }
                 }
-                Size size = label.GetPreferredSize(new Size(460, 0));
-                label.AutoSize = false;
-                label.Size = size;
+                // Mono sizes an AutoSize label for one line only; the wrapped size is set instead.
+                label.Size = label.GetPreferredSize(label.MaximumSize);
                 form.Controls.Add(label);
                 form.Controls.Add(panel);
-                form.ClientSize = new Size(Math.Max(size.Width + 24, answers.Length * 85 + 20), size.Height + 24 + panel.Height);
+                form.ClientSize = new Size(Math.Max(label.Width + 24, answers.Length * 85 + 20), label.Height + 24 + panel.Height);
                 form.ShowDialog();
                 return form.DialogResult == DialogResult.None ? DialogResult.Cancel : form.DialogResult;
             }
@@ -228,8 +227,11 @@ namespace DevExpress.XtraEditors
 
         internal void RemoveItem()
         {
-            if (m_position >= 0) { m_list.RemoveAt(m_position); }
-            PositionChanged?.Invoke(this, EventArgs.Empty);
+            int removed = m_position;
+            if (removed < 0) { return; }
+            m_list.RemoveAt(removed);
+            // The list's change moves the position only off the end; where it stays, another item stands there now.
+            if (m_position == removed) { PositionChanged?.Invoke(this, EventArgs.Empty); }
         }
 
         private void OnListChanged(object sender, ListChangedEventArgs e)
