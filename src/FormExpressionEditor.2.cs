@@ -192,14 +192,11 @@ namespace Belveza.Parsers.Expressions.UI
             //
             // Option to add or remove properties at run-time
             //
-            if (!sql)
-            {
-                // Outside SQL mode the variable set navigator offers no Append or Remove, so the
-                // number of variable sets stays as it was given. Switching back to SQL mode does
-                // not turn these buttons on again.
-                dataNavigator1.Buttons.Remove.Visible = false;
-                dataNavigator1.Buttons.Append.Visible = false;
-            }
+            // Outside SQL mode the variable set navigator offers no Append or Remove, so the
+            // number of variable sets stays as it was given. Switching back to SQL mode turns
+            // these buttons on again.
+            dataNavigator1.Buttons.Remove.Visible = sql;
+            dataNavigator1.Buttons.Append.Visible = sql;
         }
 
         /// <summary>
@@ -291,9 +288,10 @@ namespace Belveza.Parsers.Expressions.UI
             set
             {
                 m_expressionDir = value;
-                // Unlike the data source list, existing entries are not cleared here, so setting
-                // the folder twice adds each file again.
+                // Existing entries are cleared first, so setting the folder twice lists each file
+                // once.
                 miExpressionItems.Visibility = BarItemVisibility.Never;
+                if (miExpressionItems.ItemLinks.Count > 0) miExpressionItems.ItemLinks.Clear();
 
                 //
                 // Load expressions from file system, one file per expression
@@ -307,12 +305,12 @@ namespace Belveza.Parsers.Expressions.UI
                         if (Directory.Exists(value))
                         {
                             // Every file in the folder becomes an entry, whatever its extension,
-                            // including the .propertyBag files when variable sets are stored in
-                            // this same folder.
+                            // except the .propertyBag files when variable sets are stored in this
+                            // same folder.
                             FileInfo[] afi = new DirectoryInfo(value).GetFiles();
                             // Entries are sorted by file name so the menu order does not depend on
                             // the order the file system returns.
-                            foreach (FileInfo fi in from i in afi orderby i.Name select i)
+                            foreach (FileInfo fi in from i in afi where !string.Equals(i.Extension, ".propertyBag", StringComparison.OrdinalIgnoreCase) orderby i.Name select i)
                             {
                                 itemManual = true;
 
@@ -412,14 +410,18 @@ namespace Belveza.Parsers.Expressions.UI
                                 throw new FileNotFoundException("Cannot find file: " + propertyBagFile);
                             }
                         }
-                        catch (Exception)
+                        catch (Exception exc)
                         {
                             //
                             // Default
                             //
-                            PropertyBags = new ExpressionPropertyBagCollection();
-                            // The fallback is a collection holding one empty variable set, so the
-                            // navigator always has a current set to show.
+                            // A file that exists but fails to load is reported, and its fallback
+                            // is a BindingList, which Save does not write, so the file is kept.
+                            bool unreadable = File.Exists(propertyBagFile);
+                            if (unreadable) XtraMessageBox.Show("Error loading property bag file: " + exc.Message, "PROBLEM", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            PropertyBags = unreadable ? (IList<ExpressionPropertyBag>)new BindingList<ExpressionPropertyBag>() : new ExpressionPropertyBagCollection();
+                            // The fallback holds one empty variable set, so the navigator always
+                            // has a current set to show.
                             PropertyBags.Add(new ExpressionPropertyBag());
                         }
 
@@ -479,12 +481,13 @@ namespace Belveza.Parsers.Expressions.UI
                 string assemlbyReferenceFullName = type.Assembly.GetName().Name;
 
                 // The previous connection is disposed before a new one is built, so at most one
-                // connection is held. If Build then fails, there is no connection, yet
-                // m_activeDataSource still refers to the older source.
+                // connection is held. If Build then fails, there is no connection and no active
+                // data source.
                 if (m_activeConnection != null)
                 {
                     m_activeConnection.Dispose();
                     m_activeConnection = null;
+                    m_activeDataSource = null;
                 }
 
                 m_activeConnection = ConnectionBuilder.Build(ds, false);

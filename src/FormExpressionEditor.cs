@@ -59,8 +59,9 @@ namespace Belveza.Parsers.Expressions.UI
         private IDbConnection m_activeConnection;
 
         /// <summary>
-        /// Assigned only after ConnectionBuilder.Build succeeds. TestSQL treats null as "not
-        /// connected yet" and tries the first listed data source.
+        /// Assigned only after ConnectionBuilder.Build succeeds, and cleared with the connection it
+        /// belongs to. TestSQL treats null as "not connected yet" and tries the first listed data
+        /// source.
         /// </summary>
         private DataSource m_activeDataSource;
 
@@ -219,13 +220,10 @@ namespace Belveza.Parsers.Expressions.UI
             }
 
             // Cannot remove/insert rows in data navigator, for now ...
-            if (!isSQLEditor)
-            {
-                // Only expression mode hides these buttons. Switching back to SQL mode does not
-                // show them again here.
-                this.dataNavigator1.Buttons.Remove.Visible = false;
-                this.dataNavigator1.Buttons.Append.Visible = false;
-            }
+            // Only expression mode hides these buttons. Switching back to SQL mode shows them
+            // again.
+            this.dataNavigator1.Buttons.Remove.Visible = isSQLEditor;
+            this.dataNavigator1.Buttons.Append.Visible = isSQLEditor;
 
             // All three helpers read m_viewMode, so they must run after it has been assigned.
             this.UpdateNewQueryVisibility();
@@ -360,11 +358,18 @@ namespace Belveza.Parsers.Expressions.UI
                                 throw new System.IO.FileNotFoundException("Cannot find file: " + propertyBagFilename);
                             }
                         }
-                        catch (Exception)
+                        catch (Exception err)
                         {
-                            // After any load failure, the navigator gets a new collection with one
-                            // empty bag to edit.
-                            this.PropertyBags = new ExpressionPropertyBagCollection();
+                            // After any load failure, the navigator gets a new list with one empty
+                            // bag to edit. A bag file that exists but cannot be read is reported,
+                            // and its list is a BindingList, which Save does not write, so the
+                            // file is kept.
+                            bool unreadable = System.IO.File.Exists(propertyBagFilename);
+                            if (unreadable)
+                            {
+                                XtraMessageBox.Show("Error loading property bag file: " + err.Message, "PROBLEM", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                            }
+                            this.PropertyBags = unreadable ? (IList<ExpressionPropertyBag>)new BindingList<ExpressionPropertyBag>() : new ExpressionPropertyBagCollection();
                             PropertyBags.Add(new ExpressionPropertyBag());
                         }
                         // The text is read as UTF-8. Replacing it fires TextChanged, which
@@ -465,10 +470,10 @@ namespace Belveza.Parsers.Expressions.UI
         }
 
         /// <summary>
-        /// Returns true only after ConnectionBuilder.Build returns. The old connection is disposed
-        /// before the new one is built, so when Build throws, the old connection is already gone,
-        /// m_activeDataSource keeps its earlier value, and the exception is stored in
-        /// lblProblem.Tag for lblProblem_ItemClick.
+        /// Returns true only after ConnectionBuilder.Build returns. The old connection and its
+        /// data source are let go before the new one is built, so when Build throws, no data
+        /// source is active, and the exception is stored in lblProblem.Tag for
+        /// lblProblem_ItemClick.
         /// </summary>
         protected bool ConnectToDataSource(DataSource ds)
         {
@@ -480,6 +485,7 @@ namespace Belveza.Parsers.Expressions.UI
                 {
                     m_activeConnection.Dispose();
                     this.m_activeConnection = null;
+                    this.m_activeDataSource = null;
                 }
                 this.m_activeConnection = ConnectionBuilder.Build(ds);
                 this.m_activeDataSource = ds;
@@ -767,8 +773,8 @@ namespace Belveza.Parsers.Expressions.UI
                             this.gvPropertyBag.CloseEditor();
                         }
                         // Bags are written only when the list is an
-                        // ExpressionPropertyBagCollection. A single bag, or the BindingList made
-                        // by the constructor, is not written to the bag file.
+                        // ExpressionPropertyBagCollection. A single bag, or a BindingList made by
+                        // the constructor or for an unreadable bag file, is not written.
                         if (this.PropertyBags is ExpressionPropertyBagCollection col)
                         {
                             col.Save(propertyBagFilename);
@@ -1180,8 +1186,9 @@ namespace Belveza.Parsers.Expressions.UI
                 this.lblValue.Caption = this.m_activeQueryFile;
                 this.miSave.Enabled = true;
                 // Any previous bag values are discarded. The new query starts with one empty bag,
-                // in the same shape the flag chose at construction.
-                if (this.m_multiplePropertyBagsDefault)
+                // in a collection when the flag chose one or a loaded query's bags are bound, else
+                // as a single bag.
+                if (this.m_multiplePropertyBagsDefault || this.PropertyBags != null)
                 {
                     ExpressionPropertyBagCollection col = new ExpressionPropertyBagCollection();
                     col.Add(new ExpressionPropertyBag());

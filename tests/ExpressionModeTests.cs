@@ -157,8 +157,10 @@ namespace Belveza.Parsers.Expressions.Tests
                 Assert.Equal("Expression is ok: 20 (Int32)", Test(form, "x * 10"));
                 navigator.Position = 0;
                 Assert.Equal("Expression is ok: 10 (Int32)", Test(form, "x * 10"));
-                navigator.Buttons.Remove.Visible = true;
+                form.ViewMode = FormExpressionEditor.ExpressionEditorViewMode.SQLEditor;
+                Ui.Get<DockPanel>(form, "dpPropertyBag").Show();
                 Ui.Get<Button>(navigator.Buttons.Remove, "Button").PerformClick();
+                form.ViewMode = FormExpressionEditor.ExpressionEditorViewMode.ExpressionEditor;
                 Assert.Same(second, form.PropertyBag);
                 Assert.Equal("Expression is ok: 20 (Int32)", Test(form, "x * 10"));
             });

@@ -71,6 +71,9 @@ namespace Belveza.Parsers.Expressions.Tests
                 Pick(form, "miExpressionItems", "broken");
                 ExpressionPropertyBag empty = Assert.Single(form.PropertyBags);
                 Assert.Empty(empty.Properties);
+                Assert.StartsWith("Error loading property bag file: ", Assert.Single(Ui.Messages));
+                Ui.Click(form, "miSave");
+                Assert.Equal("<not a bag", File.ReadAllText(Path.Combine(m_queries, "broken.propertyBag")));
                 Pick(form, "miExpressionItems", "customers");
                 Assert.Equal(Query, form.ExpressionText);
                 Assert.Equal(Path.Combine(m_queries, "customers.sql"), form.ActiveQueryFile);
@@ -116,7 +119,8 @@ namespace Belveza.Parsers.Expressions.Tests
         {
             Ui.Run(() =>
             {
-                FormExpressionEditor form = Open();
+                FormExpressionEditor form = Open(multi: false);
+                Pick(form, "miExpressionItems", "customers");
                 foreach (string name in new[] { " ", "a/b", "customers" })
                 {
                     Ui.Answers.Enqueue(name);
@@ -128,6 +132,9 @@ namespace Belveza.Parsers.Expressions.Tests
                 Assert.Equal(Path.Combine(m_queries, "orders.sql"), form.ActiveQueryFile);
                 Assert.True(Entry(form, "miExpressionItems", "orders").Checked);
                 Assert.Equal(string.Empty, File.ReadAllText(form.ActiveQueryFile));
+                form.PropertyBag.Properties.Add(Ui.Prop("MinAge", 1));
+                Ui.Click(form, "miSave");
+                Assert.Contains("MinAge", File.ReadAllText(Path.Combine(m_queries, "orders.propertyBag")));
             });
         }
 
@@ -161,9 +168,8 @@ namespace Belveza.Parsers.Expressions.Tests
 
         private static void DataSourceCheck(FormExpressionEditor form)
         {
-            ISDA.Data.Common.DataSource earlier = form.ActiveDataSource;
             Pick(form, "miDataSources", "wrong");
-            Assert.Same(earlier, form.ActiveDataSource);
+            Assert.Null(form.ActiveDataSource);
             Assert.False(Entry(form, "miDataSources", "wrong").Checked);
             Assert.Equal(BarItemVisibility.Always, Ui.Get<BarStaticItem>(form, "lblProblem").Visibility);
             Ui.Click(form, "lblProblem");
