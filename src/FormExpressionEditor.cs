@@ -91,7 +91,7 @@ namespace Belveza.Parsers.Expressions.UI
         /// collection and a single bag.
         /// </summary>
         private bool m_multiplePropertyBagsDefault = false; // whether this form is initialized with multiple property bags, one per query file, typically
-        private FormExpressionEditor.ExpressionEditorViewMode m_viewMode;
+        private ExpressionEditorViewMode m_viewMode;
         /// <summary>
         /// CreateNewQuery appends this when the name lacks it, ignoring case. For example, "orders"
         /// becomes "orders.sql", while "Orders.SQL" is kept as typed.
@@ -144,13 +144,13 @@ namespace Belveza.Parsers.Expressions.UI
             }
         }
 
-        public FormExpressionEditor(FormExpressionEditor.ExpressionEditorViewMode viewMode = ExpressionEditorViewMode.ExpressionEditor, bool multiplePropertyBagsDefault = false)
+        public FormExpressionEditor(ExpressionEditorViewMode viewMode = ExpressionEditorViewMode.ExpressionEditor, bool multiplePropertyBagsDefault = false)
         {
             this.InitializeComponent();
             // The handler checks the mode on every change, so it does nothing in expression mode.
             // In SQL mode, Save stays enabled while there is text or an active file, so an emptied
             // editor can still be written over an existing query.
-            this.txtEditor.TextChanged += (object e, EventArgs i) =>
+            this.txtEditor.TextChanged += (object sender, EventArgs e) =>
                                           {
                                               if (m_viewMode == ExpressionEditorViewMode.SQLEditor)
                                               {
@@ -418,9 +418,9 @@ namespace Belveza.Parsers.Expressions.UI
                     {
                         // No extension filter is applied here, so any file that is not a bag file
                         // appears as a query, not only ".sql" files.
-                        foreach (System.IO.FileInfo file in (new System.IO.DirectoryInfo(this.m_expressionDir)).GetFiles()
-                                                                                                                .Where(i => !string.Equals(i.Extension, ".propertyBag", StringComparison.OrdinalIgnoreCase))
-                                                                                                                .OrderBy(i => i.Name))
+                        foreach (System.IO.FileInfo file in new System.IO.DirectoryInfo(this.m_expressionDir).GetFiles()
+                                                                                                             .Where(i => !string.Equals(i.Extension, ".propertyBag", StringComparison.OrdinalIgnoreCase))
+                                                                                                             .OrderBy(i => i.Name))
                         {
                             addedOne = true;
                             BarCheckItem item = new BarCheckItem();
@@ -591,11 +591,11 @@ namespace Belveza.Parsers.Expressions.UI
                 string toParse = value;
                 if (!string.IsNullOrEmpty(toParse))
                 {
-                    if ((toParse.Contains('\n') && !(toParse.Contains("\r\n"))))
+                    if (toParse.Contains('\n') && !toParse.Contains("\r\n"))
                     {
                         toParse = toParse.Replace("\n", "\r\n");
                     }
-                    else if ((toParse.Contains('\r') && !(toParse.Contains("\r\n"))))
+                    else if (toParse.Contains('\r') && !toParse.Contains("\r\n"))
                     {
                         toParse = toParse.Replace("\r", "\r\n");
                     }
@@ -634,7 +634,7 @@ namespace Belveza.Parsers.Expressions.UI
             {
                 TreeNode grpNode = nodeFunctions.Nodes.Add(grp);
                 string[] funcs = expParser.Functions.GetFunctionNames(grp);
-                for (int i = 0; (i <= (funcs.Length - 1)); i++)
+                for (int i = 0; i < funcs.Length; i++)
                 {
                     TreeNode fcNode = new TreeNode(funcs[i]);
                     // The function object on the Tag is what double-click inserts and what
@@ -723,8 +723,8 @@ namespace Belveza.Parsers.Expressions.UI
             }
             if (text != string.Empty)
             {
-                this.txtEditor.Text = (this.txtEditor.Text + text);
-                this.txtEditor.SelectionStart = (this.txtEditor.Text.Length);
+                this.txtEditor.Text += text;
+                this.txtEditor.SelectionStart = this.txtEditor.Text.Length;
                 this.txtEditor.Select();
             }
         }
@@ -919,7 +919,7 @@ namespace Belveza.Parsers.Expressions.UI
             }
 
             if (this.m_activeDataSource != null)
-            { // attept to execute this query
+            { // attempt to execute this query
                 Stopwatch sw = new Stopwatch();
                 // Timing starts before variable replacement, so the measured time covers
                 // replacement, the query and binding the grid.
