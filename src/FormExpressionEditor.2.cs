@@ -477,9 +477,6 @@ namespace Belveza.Parsers.Expressions.UI
 
             try
             {
-                Type type = typeof(System.Data.SqlClient.SqlConnection);
-                string assemlbyReferenceFullName = type.Assembly.GetName().Name;
-
                 // The previous connection is disposed before a new one is built, so at most one
                 // connection is held. If Build then fails, there is no connection and no active
                 // data source.

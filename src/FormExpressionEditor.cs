@@ -480,7 +480,6 @@ namespace Belveza.Parsers.Expressions.UI
             bool connected = false;
             try
             {
-                string executingAssemblyName = typeof(System.Data.SqlClient.SqlConnection).Assembly.GetName().Name;
                 if (m_activeConnection != null)
                 {
                     m_activeConnection.Dispose();
